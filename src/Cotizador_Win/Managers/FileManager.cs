@@ -1,0 +1,25 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace GARVAVIK.Cotizador.Win.Managers
+{
+    public class FileManager
+    {
+        /// <summary>
+        /// Opens the file.
+        /// </summary>
+        public void OpenFile(string filename)
+        {
+            try
+            {
+                string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Files\\" + filename);
+                Process.Start(path);
+            }
+            catch (Exception)
+            {
+                
+            }            
+        }        
+    }
+}
