@@ -18,7 +18,7 @@ namespace GARVAVIK.Cotizador.Win.Models
         /// </summary>
         /// <param name="textBox">Text Box to read from.</param>
         /// <returns>Trimed text of the text box.</returns>
-        public static string GetText(TextBox textBox)
+        public static string GetText(this TextBox textBox)
         {
             return string.IsNullOrEmpty(textBox.Text) ? string.Empty : textBox.Text.Trim();
         }
@@ -40,7 +40,7 @@ namespace GARVAVIK.Cotizador.Win.Models
         /// </summary>
         /// <param name="comboBox">Combo box to get string from.</param>
         /// <returns>Value of the combo box.</returns>
-        public static bool GetBool(ComboBox comboBox)
+        public static bool GetBool(this ComboBox comboBox)
         {
             ComboBoxItem item = comboBox.SelectedItem as ComboBoxItem;
             return (bool)item.Tag;
@@ -62,7 +62,7 @@ namespace GARVAVIK.Cotizador.Win.Models
         /// </summary>
         /// <param name="comboBox">Combo box to get string from.</param>
         /// <returns>Value of the combo box.</returns>
-        public static double GetDouble(ComboBox comboBox)
+        public static double GetDouble(this ComboBox comboBox)
         {
             ComboBoxItem item = comboBox.SelectedItem as ComboBoxItem;
             return (double)item.Tag;
@@ -73,7 +73,7 @@ namespace GARVAVIK.Cotizador.Win.Models
         /// </summary>
         /// <param name="comboBox">Combo box to get string from.</param>
         /// <returns>Value of the combo box.</returns>
-        public static SavingModeEnum GetSavingMode(ComboBox comboBox)
+        public static SavingModeEnum GetSavingMode(this ComboBox comboBox)
         {
             ComboBoxItem item = comboBox.SelectedItem as ComboBoxItem;
             return (SavingModeEnum)item.Tag;
@@ -125,7 +125,7 @@ namespace GARVAVIK.Cotizador.Win.Models
         /// <param name="comboBox">Combo box reference.</param>
         /// <param name="value">Multiple to search.</param>
         /// <returns>Index of the multiple, 0 if doesn't found.</returns>
-        public static int GetIndex(ComboBox comboBox, double value)
+        public static int GetIndex(this ComboBox comboBox, double value)
         {
             for (int i = 0; i < comboBox.Items.Count; i++)
             {
@@ -145,7 +145,7 @@ namespace GARVAVIK.Cotizador.Win.Models
         /// <param name="comboBox">Combo box reference.</param>
         /// <param name="value">bool to search.</param>
         /// <returns>Index of the bool, 0 if doesn't found.</returns>
-        public static int GetIndex(ComboBox comboBox, bool value)
+        public static int GetIndex(this ComboBox comboBox, bool value)
         {
             for (int i = 0; i < comboBox.Items.Count; i++)
             {
@@ -159,7 +159,7 @@ namespace GARVAVIK.Cotizador.Win.Models
             return 0;
         }
 
-        public static int GetIndex(ComboBox comboBox, SavingModeEnum value)
+        public static int GetIndex(this ComboBox comboBox, SavingModeEnum value)
         {
             for (int i = 0; i < comboBox.Items.Count; i++)
             {

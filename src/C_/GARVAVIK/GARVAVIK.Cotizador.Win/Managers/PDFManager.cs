@@ -2,9 +2,9 @@ using GARVAVIK.Cotizador.Win.Models;
 using GARVAVIK.Cotizador.Win.Resources;
 using OxyPlot.Axes;
 using OxyPlot.Series;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
-using PdfSharp.Pdf.IO;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Pdf.IO;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -17,6 +17,8 @@ using System.Windows.Media.Imaging;
 
 namespace GARVAVIK.Cotizador.Win.Managers
 {
+    using MigraDoc = MigraDocCore;
+
     public class PDFManager
     {
         public void GeneratePDF(ResultModel model, string chartFile)
@@ -152,7 +154,6 @@ namespace GARVAVIK.Cotizador.Win.Managers
             gfx.DrawString(model.Data.ProspectName, font, new XSolidBrush(XColor.FromArgb(0, 133, 112)), 30, 90);
 
             gfx.MUH = PdfFontEncoding.Unicode;
-            gfx.MFEH = PdfFontEmbedding.Always;
 
             MigraDoc.DocumentObjectModel.Document document = new MigraDoc.DocumentObjectModel.Document();
             var section = document.AddSection();
