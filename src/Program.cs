@@ -28,6 +28,7 @@ namespace GARVAVIK.Cotizador.Win
 
 
             App app = new App();
+            app.InitializeComponent();
             app.Run();
         }
     }

@@ -223,30 +223,33 @@ namespace GARVAVIK.Cotizador.Win.Views
                     message += string.Format(AppLanguage.Data_errorYears, parameters.LoadValue("MinYears"), parameters.LoadValue("MaxYears")) + "\n";
                 }
 
-                // Resultado del cálculo
-                ResultModel result = evalManager.Evaluate(data);
-
-                // Revisión de tope anual con deducción fiscal
-                double yearlyFeeLimit = parameters.LoadValue("MinWageQuantity") * 365 * parameters.LoadValue("MinWageAmmount");
-                if (Model.TaxDeduction && result.GridItems.First().YearlyFee > yearlyFeeLimit)
+                if (validation)
                 {
-                    validation = false;
-                    message += string.Format(AppLanguage.Data_errorWageLimit, yearlyFeeLimit.ToString("N2", System.Globalization.CultureInfo.InvariantCulture)) + "\n";
-                }
+                    // Resultado del cálculo
+                    ResultModel result = evalManager.Evaluate(data);
 
-                // Revisión de la cuota mensual inicial mínima
-                double ammountValue = parameters.LoadValue("MinAmmountValue");
-                if (result.GridItems.First().MonthlyFee < ammountValue)
-                {
-                    validation = false;
-                    message += string.Format(AppLanguage.Data_errorMonthlyLimit, result.GridItems.First().MonthlyFee.ToString("N2", System.Globalization.CultureInfo.InvariantCulture), parameters.LoadValue("MinAmmountValue").ToString("N2", System.Globalization.CultureInfo.InvariantCulture)) + "\n";
-                }
+                    // Revisión de tope anual con deducción fiscal
+                    double yearlyFeeLimit = parameters.LoadValue("MinWageQuantity") * 365 * parameters.LoadValue("MinWageAmmount");
+                    if (Model.TaxDeduction && result.GridItems.First().YearlyFee > yearlyFeeLimit)
+                    {
+                        validation = false;
+                        message += string.Format(AppLanguage.Data_errorWageLimit, yearlyFeeLimit.ToString("N2", System.Globalization.CultureInfo.InvariantCulture)) + "\n";
+                    }
 
-                // Revisión de la edad final
-                if (result.GridItems.Last().Age > parameters.LoadValue("MaxAge"))
-                {
-                    validation = false;
-                    message += string.Format(AppLanguage.Data_errorMaxAge, parameters.LoadValue("MaxAge").ToString("N0")) + "\n";
+                    // Revisión de la cuota mensual inicial mínima
+                    double ammountValue = parameters.LoadValue("MinAmmountValue");
+                    if (result.GridItems.First().MonthlyFee < ammountValue)
+                    {
+                        validation = false;
+                        message += string.Format(AppLanguage.Data_errorMonthlyLimit, result.GridItems.First().MonthlyFee.ToString("N2", System.Globalization.CultureInfo.InvariantCulture), parameters.LoadValue("MinAmmountValue").ToString("N2", System.Globalization.CultureInfo.InvariantCulture)) + "\n";
+                    }
+
+                    // Revisión de la edad final
+                    if (result.GridItems.Last().Age > parameters.LoadValue("MaxAge"))
+                    {
+                        validation = false;
+                        message += string.Format(AppLanguage.Data_errorMaxAge, parameters.LoadValue("MaxAge").ToString("N0")) + "\n";
+                    }
                 }
 
                 if (!validation)
