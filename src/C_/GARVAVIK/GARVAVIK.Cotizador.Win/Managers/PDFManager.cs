@@ -57,20 +57,20 @@ namespace GARVAVIK.Cotizador.Win.Managers
                         break;
                 }
 
-                PdfDocument doc = PdfReader.Open(path, PdfDocumentOpenMode.Modify);
-                PdfDocument doc2 = PdfReader.Open(path2, PdfDocumentOpenMode.Import);
+                using PdfDocument doc = PdfReader.Open(path, PdfDocumentOpenMode.Modify);
+                using PdfDocument doc2 = PdfReader.Open(path2, PdfDocumentOpenMode.Import);
 
                 var oldPages = 55;
                 var pages = model.GridItems.Length + (model.ExtraRow != null ? 1 : 0) > oldPages ? 3 : 2;
 
                 PdfPage page = doc.Pages[0];
-                XGraphics gfx = XGraphics.FromPdfPage(page);
+                using XGraphics gfx = XGraphics.FromPdfPage(page);
 
                 XFont font = new XFont("Verdana", 12, XFontStyle.Regular);
 
                 gfx.DrawString(model.Data.ProspectName, font, XBrushes.White, 380, 114);
 
-                XImage img = XImage.FromFile(chartFile);
+                using XImage img = XImage.FromFile(chartFile);
 
                 gfx.DrawImage(img, 50, 180);
 
@@ -137,8 +137,7 @@ namespace GARVAVIK.Cotizador.Win.Managers
 
                 Process.Start(tempfile);
 
-                DeleteTempFiles("pdf", tempfile);
-                DeleteTempFiles("png");
+                File.Delete(chartFile);
             }
             catch (Exception ex)
             {
@@ -148,7 +147,7 @@ namespace GARVAVIK.Cotizador.Win.Managers
 
         private void PrintTable(PdfPage page, ResultModel model, int pages, int pageNumber, string docName, IEnumerable<GridItem> list, bool continues)
         {
-            XGraphics gfx = XGraphics.FromPdfPage(page);
+            using XGraphics gfx = XGraphics.FromPdfPage(page);
 
             XFont font = new XFont("Verdana", 20, XFontStyle.Regular);
             gfx.DrawString(model.Data.ProspectName, font, new XSolidBrush(XColor.FromArgb(0, 133, 112)), 30, 90);
