@@ -54,7 +54,7 @@ namespace GARVAVIK.Cotizador.Win.Controls
                 int month = (int)((ComboBoxItem)this.cmbMonth.SelectedItem).Tag;
                 int day = (int)((ComboBoxItem)this.cmbDay.SelectedItem).Tag;
 
-                return new DateTime(year, month, day);
+                return new DateTime(year, month, Math.Min(day, DateTime.DaysInMonth(year, month)));
             }
             set
             {
