@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Windows;
 
 namespace GARVAVIK.Cotizador.Win.Managers
 {
@@ -16,9 +17,9 @@ namespace GARVAVIK.Cotizador.Win.Managers
                 string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Files\\" + filename);
                 Process.Start(path);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                MessageBox.Show(ex.Message);
             }            
         }        
     }
