@@ -122,10 +122,11 @@ namespace GARVAVIK.Cotizador.Win.Views
                 chart.IsEnabled = false;
                 chart.Model = PlotModel;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 Mouse.OverrideCursor = null;
-                MessageBox.Show(AppLanguage.ResultView_Error, AppLanguage.ResultView_ErrorTitle);
+                btnExport.IsEnabled = false;
+                MessageBox.Show(AppLanguage.ResultView_Error + "\n" + ex.Message, AppLanguage.ResultView_ErrorTitle);
             }
             Mouse.OverrideCursor = null;
         }
