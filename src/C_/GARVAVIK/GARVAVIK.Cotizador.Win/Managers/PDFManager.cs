@@ -70,9 +70,8 @@ namespace GARVAVIK.Cotizador.Win.Managers
 
                 gfx.DrawString(model.Data.ProspectName, font, XBrushes.White, 380, 114);
 
-                using XImage img = XImage.FromFile(chartFile);
-
-                gfx.DrawImage(img, 50, 180);
+                using (XImage img = XImage.FromFile(chartFile))
+                    gfx.DrawImage(img, 50, 180);
 
 
                 font = new XFont("Verdana", 9, XFontStyle.Regular);
