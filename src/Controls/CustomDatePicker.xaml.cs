@@ -5,7 +5,7 @@ using System.Windows.Controls;
 namespace GARVAVIK.Cotizador.Win.Controls
 {
     /// <summary>
-    /// Interaction logic for customdatepicker.xaml
+    /// Interaction logic for CustomDatePicker.xaml
     /// </summary>
     public partial class CustomDatePicker : UserControl
     {
