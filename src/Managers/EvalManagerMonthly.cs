@@ -188,8 +188,8 @@ namespace GARVAVIK.Cotizador.Win.Managers
                 double ensuredFromFunds = data.InflationMonthlyValueByInflationMode() == 0 ? resultado.GridItems[count].AccumulatedFee - data.InitialContribution : 12 * resultado.GridItems[count].MonthlyFee;
                 ensuredFromMonths = (monthsRemaining == 0 ? 0 : ensuredFromMonths) - ensuredFromFunds;
                 ensuredFromFunds = TablaInterna.Filas.Where(f => f.Anio == year).Last().FondoFinal * 0.01;
-                double resultado1 = Math.Max(ensuredFromMonths, ensuredFromFunds);
-                resultado.GridItems[count].EnsuredAmmount = Math.Min(resultado1, maxEnsuredAmmount);
+                double ensuredAmmount = Math.Max(ensuredFromMonths, ensuredFromFunds);
+                resultado.GridItems[count].EnsuredAmmount = Math.Min(ensuredAmmount, maxEnsuredAmmount);
                 resultado.GridItems[count].DeathBenefit = resultado.GridItems[count].FundValue + resultado.GridItems[count].EnsuredAmmount;
                 count++;
             }

@@ -60,8 +60,8 @@ namespace GARVAVIK.Cotizador.Win.Managers
                 using PdfDocument doc = PdfReader.Open(path, PdfDocumentOpenMode.Modify);
                 using PdfDocument doc2 = PdfReader.Open(path2, PdfDocumentOpenMode.Import);
 
-                var oldPages = 55;
-                var pages = model.GridItems.Length + (model.ExtraRow != null ? 1 : 0) > oldPages ? 3 : 2;
+                var rowsPerPage = 55;
+                var pages = model.GridItems.Length + (model.ExtraRow != null ? 1 : 0) > rowsPerPage ? 3 : 2;
 
                 PdfPage page = doc.Pages[0];
                 using XGraphics gfx = XGraphics.FromPdfPage(page);
@@ -112,15 +112,15 @@ namespace GARVAVIK.Cotizador.Win.Managers
                 var lstItems = model.GridItems.ToList();
                 if (model.ExtraRow != null) lstItems.Add(model.ExtraRow);
 
-                if (lstItems.Count > oldPages)
+                if (lstItems.Count > rowsPerPage)
                 {
                     doc.AddPage(doc2.Pages[0]);
                     page = doc.Pages[1];
-                    PrintTable(page, model, pages, 2, doc_name, lstItems.Take(oldPages), true);
+                    PrintTable(page, model, pages, 2, doc_name, lstItems.Take(rowsPerPage), true);
 
                     doc.AddPage(doc2.Pages[0]);
                     page = doc.Pages[2];
-                    PrintTable(page, model, pages, 3, doc_name, lstItems.Skip(oldPages), false);
+                    PrintTable(page, model, pages, 3, doc_name, lstItems.Skip(rowsPerPage), false);
                 }
                 else
                 {
@@ -216,11 +216,11 @@ namespace GARVAVIK.Cotizador.Win.Managers
                 row2.Format.Font.Size = "7pt";
                 row2.Format.Shading.Color = i % 2 == 0 ? new MigraDoc.DocumentObjectModel.Color(224, 225, 226) : new MigraDoc.DocumentObjectModel.Color(255, 255, 255);
 
-                row2.Cells[0].AddParagraph(item.YearBinding.ToString());
+                row2.Cells[0].AddParagraph(item.YearBinding);
                 row2.Cells[0].Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
-                row2.Cells[1].AddParagraph(item.AgeBinding.ToString());
+                row2.Cells[1].AddParagraph(item.AgeBinding);
                 row2.Cells[1].Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Center;
-                row2.Cells[2].AddParagraph(item.YearlyFeeBinding.ToString());
+                row2.Cells[2].AddParagraph(item.YearlyFeeBinding);
                 row2.Cells[2].Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Right;
                 row2.Cells[3].AddParagraph(item.AccumulatedFee.ToString("N2", CultureInfo.InvariantCulture));
                 row2.Cells[3].Format.Alignment = MigraDoc.DocumentObjectModel.ParagraphAlignment.Right;

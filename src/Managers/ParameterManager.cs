@@ -87,28 +87,28 @@ namespace GARVAVIK.Cotizador.Win.Managers
                     Method.POST);
                     
                 LogManager.Log("Invocando web service: " + webServiceUrl + "/" + webServiceRsc);
-                IRestResponse<RootObject> response2 = restClient.Execute<RootObject>(restRequest);
+                IRestResponse<RootObject> response = restClient.Execute<RootObject>(restRequest);
 
-                if (response2.ResponseStatus == ResponseStatus.Completed)
+                if (response.ResponseStatus == ResponseStatus.Completed)
                 {
-                    LogManager.Log("Response Status: " + response2.ResponseStatus);
-                    LogManager.Log("Response Content: " + response2.Content);
+                    LogManager.Log("Response Status: " + response.ResponseStatus);
+                    LogManager.Log("Response Content: " + response.Content);
 
-                    Configuration c = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+                    Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
                     LogManager.Log("Configuracion cargada correctamente.");
 
                     string replaceKey;
-                    foreach (SDT parameter in response2.Data.SDT)
+                    foreach (SDT parameter in response.Data.SDT)
                     {
                         LogManager.Log("Descargada clave/valor: " + parameter.key + "/" + parameter.value);
 
                         replaceKey = parameter.key.Replace(notation, string.Empty);
-                        if (c.AppSettings.Settings[replaceKey] != null)
+                        if (config.AppSettings.Settings[replaceKey] != null)
                         {   
                             LogManager.Log("Clave encontrada: " + replaceKey);
-                            if (c.AppSettings.Settings[replaceKey].Value != parameter.value)
+                            if (config.AppSettings.Settings[replaceKey].Value != parameter.value)
                             {
-                                c.AppSettings.Settings[replaceKey].Value = parameter.value;
+                                config.AppSettings.Settings[replaceKey].Value = parameter.value;
 
                                 LogManager.Log("Valor actualizado.");                                
                             }
@@ -122,7 +122,7 @@ namespace GARVAVIK.Cotizador.Win.Managers
                             LogManager.Log("Clave no encontrada.");
                         }
                     }
-                    c.Save();
+                    config.Save();
 
                     LogManager.Log("Configuracion actualizada.");
 
@@ -134,12 +134,12 @@ namespace GARVAVIK.Cotizador.Win.Managers
                 }
                 else
                 {
-                    LogManager.Log("Response Status: " + response2.ResponseStatus);
-                    LogManager.Log("Status Code: " + response2.StatusCode);
-                    LogManager.Log("Status Description: " + response2.StatusDescription);
-                    LogManager.Log("Response Content: " + response2.Content);
-                    if (!string.IsNullOrEmpty(response2.ErrorMessage)) LogManager.Log("Error Message: " + response2.ErrorMessage);
-                    if (response2.ErrorException != null) LogManager.Log("Error Exception: " + response2.ErrorException);
+                    LogManager.Log("Response Status: " + response.ResponseStatus);
+                    LogManager.Log("Status Code: " + response.StatusCode);
+                    LogManager.Log("Status Description: " + response.StatusDescription);
+                    LogManager.Log("Response Content: " + response.Content);
+                    if (!string.IsNullOrEmpty(response.ErrorMessage)) LogManager.Log("Error Message: " + response.ErrorMessage);
+                    if (response.ErrorException != null) LogManager.Log("Error Exception: " + response.ErrorException);
 
                     return false;
                 }

@@ -31,7 +31,7 @@ namespace GARVAVIK.Cotizador.Win.Models
         public static double GetDouble(TextBox textBox)
         {
             double number = 0;
-            bool success = Double.TryParse(textBox.Text, out number);
+            Double.TryParse(textBox.Text, out number);
             return number;
         }
 
