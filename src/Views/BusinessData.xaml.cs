@@ -250,24 +250,24 @@ namespace GARVAVIK.Cotizador.Win.Views
 
                 if (result)
                 {
-                    ResultModel rsltMdl = mgr.Evaluate(data);
+                    ResultModel resultModel = mgr.Evaluate(data);
                     double maxWageValue = parameters.LoadValue("MinWageQuantity") * 365 * parameters.LoadValue("MinWageAmmount");
-                    if (Model.TaxDeduction && rsltMdl.GridItems.First().YearlyFee > maxWageValue)
+                    if (Model.TaxDeduction && resultModel.GridItems.First().YearlyFee > maxWageValue)
                     {
                         result = false;
                         msg += string.Format(Win.Resources.AppLanguage.Data_errorWageLimit, maxWageValue.ToString("N2", CultureInfo.InvariantCulture)) + "\n";
                     }
                     double minFixedMonthlyFee = parameters.LoadValue("MinAmmountValue");
-                    if (rsltMdl.GridItems.First().MonthlyFee < minFixedMonthlyFee)
+                    if (resultModel.GridItems.First().MonthlyFee < minFixedMonthlyFee)
                     {
                         result = false;
                         msg += string.Format(Win.Resources.AppLanguage.Data_errorMonthlyLimit,
-                            rsltMdl.GridItems.First().MonthlyFee.ToString("N2", CultureInfo.InvariantCulture),
+                            resultModel.GridItems.First().MonthlyFee.ToString("N2", CultureInfo.InvariantCulture),
                             parameters.LoadValue("MinAmmountValue").ToString("N2", CultureInfo.InvariantCulture))
                             + "\n";
                     }
                     //max age to goal
-                    if (rsltMdl.GridItems.Last().Age > parameters.LoadValue("MaxAge"))
+                    if (resultModel.GridItems.Last().Age > parameters.LoadValue("MaxAge"))
                     {
                         result = false;
                         msg += string.Format(Win.Resources.AppLanguage.Data_errorMaxAge, parameters.LoadValue("MaxAge").ToString("N0")) + "\n";

@@ -124,8 +124,8 @@ namespace GARVAVIK.Cotizador.Win.Views
 
         private void cmbEducationMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var savingMode = (cmbEducationMode.SelectedItem as ComboBoxItem);
-            SavingModeEnum mode = (SavingModeEnum)savingMode.Tag;
+            var selectedItem = cmbEducationMode.SelectedItem as ComboBoxItem;
+            SavingModeEnum mode = (SavingModeEnum)selectedItem.Tag;
 
             grid.RowDefinitions[4].Height =
                 mode == SavingModeEnum.MonthlyPayment ?
@@ -190,7 +190,7 @@ namespace GARVAVIK.Cotizador.Win.Views
 
         void InitControls()
         {
-            ParameterManager ParameterManager = new ParameterManager();
+            ParameterManager parameterManager = new ParameterManager();
 
             //  SavingsMode options
             cmbEducationMode.Items.Add(new ComboBoxItem() { Tag = SavingModeEnum.MonthlyPayment, Content = Win.Resources.AppLanguage.EducationModeEnum_SavingsCapacity });
@@ -204,11 +204,11 @@ namespace GARVAVIK.Cotizador.Win.Views
             cmbEducationInflation.SelectedIndex = 0;
 
             // Yearly Increment
-            cmbEducationYearlyIncrement.ItemsSource = ParameterManager.LoadItemsKeyValue("IncrementRate");
+            cmbEducationYearlyIncrement.ItemsSource = parameterManager.LoadItemsKeyValue("IncrementRate");
             cmbEducationYearlyIncrement.SelectedIndex = 0;
 
             // Investment Scheme
-            cmbEducationInvestmentScheme.ItemsSource = ParameterManager.LoadItemsKeyValue("Portfolio");
+            cmbEducationInvestmentScheme.ItemsSource = parameterManager.LoadItemsKeyValue("Portfolio");
             cmbEducationInvestmentScheme.SelectedIndex = 0;
 
             // Model | Form

@@ -79,12 +79,12 @@ namespace GARVAVIK.Cotizador.Win.Views
 
         private void cmbHouseMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ComboBoxItem si = cmbHouseMode.SelectedItem as ComboBoxItem;
-            SavingModeEnum smenum = (SavingModeEnum)si.Tag;
+            ComboBoxItem selectedItem = cmbHouseMode.SelectedItem as ComboBoxItem;
+            SavingModeEnum savingMode = (SavingModeEnum)selectedItem.Tag;
             
-            grid.RowDefinitions[3].Height = (int)smenum == 0 ? new GridLength(0) : GridLength.Auto;
-            grid.RowDefinitions[4].Height = (int)smenum == 0 ? new GridLength(0) : GridLength.Auto;
-            grid.RowDefinitions[5].Height = (smenum == SavingModeEnum.TargetAmmount ? new GridLength(0) : GridLength.Auto);
+            grid.RowDefinitions[3].Height = savingMode == SavingModeEnum.MonthlyPayment ? new GridLength(0) : GridLength.Auto;
+            grid.RowDefinitions[4].Height = savingMode == SavingModeEnum.MonthlyPayment ? new GridLength(0) : GridLength.Auto;
+            grid.RowDefinitions[5].Height = savingMode == SavingModeEnum.TargetAmmount ? new GridLength(0) : GridLength.Auto;
         }
 
         private void FormToModel()

@@ -119,10 +119,10 @@ namespace GARVAVIK.Cotizador.Win.Views
 		private void cmbOtherMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			var selItem = cmbOtherMode.SelectedItem as ComboBoxItem;
-			var selectedItem = (SavingModeEnum)selItem.Tag;
-			grid.RowDefinitions[4].Height = selectedItem == SavingModeEnum.MonthlyPayment ? new GridLength(0) : GridLength.Auto;
-			grid.RowDefinitions[5].Height = selectedItem == SavingModeEnum.MonthlyPayment ? new GridLength(0) : GridLength.Auto;
-			grid.RowDefinitions[6].Height = selectedItem == SavingModeEnum.TargetAmmount ? new GridLength(0) : GridLength.Auto;
+			var savingMode = (SavingModeEnum)selItem.Tag;
+			grid.RowDefinitions[4].Height = savingMode == SavingModeEnum.MonthlyPayment ? new GridLength(0) : GridLength.Auto;
+			grid.RowDefinitions[5].Height = savingMode == SavingModeEnum.MonthlyPayment ? new GridLength(0) : GridLength.Auto;
+			grid.RowDefinitions[6].Height = savingMode == SavingModeEnum.TargetAmmount ? new GridLength(0) : GridLength.Auto;
 		}
 
 		private void FormToModel()
@@ -197,23 +197,23 @@ namespace GARVAVIK.Cotizador.Win.Views
 
 				if (result)
 				{
-					var benefit = simulator.Evaluate(data);
+					var resultModel = simulator.Evaluate(data);
 					// Se calcula el tope del beneficio fiscal
 					var benefitLimit = parameters.LoadValue("MinWageQuantity") * 365d * parameters.LoadValue("MinWageAmmount");
-					if (Model.TaxDeduction && benefit.GridItems.First().YearlyFee > benefitLimit)
+					if (Model.TaxDeduction && resultModel.GridItems.First().YearlyFee > benefitLimit)
 					{
 						result = false;
 						errorMessages += string.Format(AppLanguage.Data_errorWageLimit, benefitLimit.ToString("N2", CultureInfo.InvariantCulture)) + "\n";
 					}
 					// Control de contribución minima
 					var minimunContribution = parameters.LoadValue("MinAmmountValue");
-					if (benefit.GridItems.First().MonthlyFee < minimunContribution)
+					if (resultModel.GridItems.First().MonthlyFee < minimunContribution)
 					{
 						result = false;
-						errorMessages += string.Format(AppLanguage.Data_errorMonthlyLimit, benefit.GridItems.First().MonthlyFee.ToString("N2", CultureInfo.InvariantCulture), parameters.LoadValue("MinAmmountValue").ToString("N2", CultureInfo.InvariantCulture)) + "\n";
+						errorMessages += string.Format(AppLanguage.Data_errorMonthlyLimit, resultModel.GridItems.First().MonthlyFee.ToString("N2", CultureInfo.InvariantCulture), parameters.LoadValue("MinAmmountValue").ToString("N2", CultureInfo.InvariantCulture)) + "\n";
 					}
 					// Control de edad maxima x pago mensual
-					if (benefit.GridItems.Last().Age > parameters.LoadValue("MaxAge"))
+					if (resultModel.GridItems.Last().Age > parameters.LoadValue("MaxAge"))
 					{
 						result = false;
 						errorMessages += string.Format(AppLanguage.Data_errorMaxAge, parameters.LoadValue("MaxAge").ToString("N0")) + "\n";

@@ -229,10 +229,10 @@ namespace GARVAVIK.Cotizador.Win.Views
         /// <param name="e"></param>
         private void btnExport_Click(object sender, RoutedEventArgs e)
         {
-            string tempIconPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString() + ".png");
-            OxyPlot.Wpf.PngExporter.Export(PlotModel, tempIconPath, 600, 250, OxyColors.Transparent, 96);
+            string chartFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString() + ".png");
+            OxyPlot.Wpf.PngExporter.Export(PlotModel, chartFile, 600, 250, OxyColors.Transparent, 96);
             PDFManager pdfManager = new PDFManager();
-            pdfManager.GeneratePDF(Result, tempIconPath);
+            pdfManager.GeneratePDF(Result, chartFile);
         }
 
         /// <summary>
